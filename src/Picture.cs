@@ -1,0 +1,65 @@
+using System;
+using Sony.Vegas;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Windows.Media.Imaging;
+
+namespace Sony.Vegas.Slideshow {
+    /// <summary>
+    /// Represents an image that is held by SlideshowForm
+    /// </summary>
+    internal class Picture: IDisposable {
+        private Image _image;
+        private readonly FileInfo _fileInfo;
+        private readonly BitmapMetadata _metadata;
+        
+        /// <summary>
+        /// Loads the image through GDI+ for display and WPF imaging only for metadata; the stream
+        /// stays open for the life of this object.
+        /// </summary>
+        public Picture(string path) {
+            _image = Image.FromFile( path );
+            this._fileInfo = new FileInfo(path);
+            Stream stream = _fileInfo.OpenRead();
+            BitmapFrame frame = BitmapFrame.Create(stream, BitmapCreateOptions.DelayCreation, BitmapCacheOption.Default);
+            
+            // Unfortunately BitmapFrame.Create will not throw an exception for unsupported image types and will just return a null object
+            if (frame != null) {
+                _metadata = frame.Metadata as BitmapMetadata;
+            }
+        }
+        public Image Image { get { return _image; } }
+		public string Filename { get { return _fileInfo.Name; } }
+		public Size Dimensions { get { return _image.Size; } }
+        public void SaveAsBmp(string file) {
+            _image.Save( file, ImageFormat.Bmp );
+        }
+        public DateTime PhotoDate {
+            get {
+                // Start from the file's last write time so a missing or unparsable date taken
+                // still yields a usable date.
+                DateTime photoDate = _fileInfo.LastWriteTime;
+                if (_metadata != null) {
+                    if (DateTime.TryParse(_metadata.DateTaken, out photoDate)) {
+                        return photoDate;
+                    }
+                }
+                
+                return photoDate;
+            }
+        }
+
+        #region IDisposable Members
+
+        /// <summary>
+        /// Only the GDI+ image is released here; callers must dispose every Picture they no longer
+        /// hold.
+        /// </summary>
+        public void Dispose() {
+            this._image.Dispose();
+        }
+
+        #endregion
+    }
+}
