@@ -13,6 +13,7 @@ namespace Sony.Vegas.Slideshow {
         private Image _image;
         private readonly FileInfo _fileInfo;
         private readonly BitmapMetadata _metadata;
+        private RotationType _orientation = RotationType.Original;
         
         /// <summary>
         /// Loads the image through GDI+ for display and WPF imaging only for metadata; the stream
@@ -31,6 +32,8 @@ namespace Sony.Vegas.Slideshow {
         }
         public Image Image { get { return _image; } }
 		public string Filename { get { return _fileInfo.Name; } }
+		public string Path { get { return _fileInfo.FullName; } }
+		public RotationType Orientation { get { return _orientation; } }
 		public Size Dimensions { get { return _image.Size; } }
         public void SaveAsBmp(string file) {
             _image.Save( file, ImageFormat.Bmp );
@@ -40,14 +43,27 @@ namespace Sony.Vegas.Slideshow {
                 // Start from the file's last write time so a missing or unparsable date taken
                 // still yields a usable date.
                 DateTime photoDate = _fileInfo.LastWriteTime;
+                DateTime dateTaken;
                 if (_metadata != null) {
-                    if (DateTime.TryParse(_metadata.DateTaken, out photoDate)) {
-                        return photoDate;
+                    if (DateTime.TryParse(_metadata.DateTaken, out dateTaken)) {
+                        return dateTaken;
                     }
                 }
                 
                 return photoDate;
             }
+        }
+
+        /// <summary>
+        /// Turns the orientation a quarter and the shown image with it.
+        /// </summary>
+        public void RotateClockwise() {
+            _orientation = (RotationType)(((int)_orientation + 90) % 360);
+            _image.RotateFlip(RotateFlipType.Rotate90FlipNone);
+        }
+        public void RotateCounterClockwise() {
+            _orientation = (RotationType)(((int)_orientation + 270) % 360);
+            _image.RotateFlip(RotateFlipType.Rotate270FlipNone);
         }
 
         #region IDisposable Members

@@ -210,23 +210,24 @@ namespace Sony.Vegas.Slideshow {
                             media = new Media(pict.Path);
                         }
 
-                        // An unreadable file is recorded too, but it still gets an event and a
-                        // take in every mode. Only the PromptForBadFiles exception further down
-                        // rolls it back.
+                        // An unreadable file is recorded too, and the mode below treats it as
+                        // a missing one.
                         if((!media.IsValid()) || (media.IsOffline())) {
                             errors.Add(new PictureError(pict.Path, PictureErrorCode.CouldNotRead));
                             error = true;
                         }
+                    }
 
+                    if(!error) {
                         vEvent = destinationTrack.AddVideoEvent(transportPosition, clipTimecode);
                         transportPosition += slideShowTimeLength;
                     } else {
-                        // IgnoreBadFiles keeps an empty event and advances the position, so later
+                        // InsertEmptyEventsForBadFiles keeps an empty event and advances the position, so later
                         // slides keep their planned timing. SkipBadFiles adds no event and
                         // advances nothing, so the slides that follow close the gap. Only the
                         // index is kept, so the picture can be removed from the list after the
                         // loop.
-                        if(CreateSlideshowMode.IgnoreBadFiles == mode) {
+                        if(CreateSlideshowMode.InsertEmptyEventsForBadFiles == mode) {
                             vEvent = destinationTrack.AddVideoEvent(transportPosition, clipTimecode);
                             transportPosition += slideShowTimeLength;
                         } else if(CreateSlideshowMode.SkipBadFiles == mode) {
@@ -249,7 +250,7 @@ namespace Sony.Vegas.Slideshow {
                 }
 
                 // The errors are thrown only in prompt mode. The caller can show them and call
-                // again with Ignore or Skip.
+                // again with InsertEmptyEventsForBadFiles or SkipBadFiles.
                 if((errors.Count > 0) && (CreateSlideshowMode.PromptForBadFiles == mode)) {
                     block.Cancel = true;
                     throw new CreateSlideshowException(errors);
