@@ -93,8 +93,27 @@ namespace Sony.Vegas.Slideshow
             }
         }
 
+        /// <summary>
+        /// The mediator outlives the panel, so the closed panel stops listening to it; a panel
+        /// opened later gets the events alone.
+        /// </summary>
         internal void Closed()
         {
+            this.mediator.Load -= this.HandleLoad;
+            this.mediator.PicturesAdded -= this.HandlePicturesAdded;
+            this.mediator.PicturesDeleted -= this.HandlePicturesDeleted;
+            this.mediator.PicturesRotated -= this.HandlePicturesRotated;
+            this.mediator.PictureMoved -= this.HandlePictureMoved;
+            this.mediator.PicturesMoved -= this.HandlePicturesMoved;
+            this.mediator.StartModeChanged -= this.HandleStartModeChanged;
+            this.mediator.StartPosChanged -= this.HandleStartPosChanged;
+            this.mediator.LengthSettingChanged -= this.HandleLengthSettingChanged;
+            this.mediator.SecsPerSlideChanged -= this.HandleSecsPerSlideChanged;
+            this.mediator.TotalSlideshowLengthChanged -= this.HandleTotalSlideshowLengthChanged;
+            this.mediator.ComputedPictureLengthChanged -= this.HandleComputedPictureLengthChanged;
+            this.mediator.OverlapChanged -= this.HandleOverlapChanged;
+            this.mediator.ActualSlideshowLengthChanged -= this.HandleActualSlideshowLengthChanged;
+            this.mediator.SelectedEffectChanged -= this.HandleSelectedEffectChanged;
             this.mediator.Closed();
         }
 

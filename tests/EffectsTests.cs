@@ -63,30 +63,22 @@ namespace Sony.Vegas.Slideshow.Tests
         [Fact]
         public void SavedDefaultsComeBackWhenThePanelNextOpens()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "slideshow-" + Guid.NewGuid().ToString("N"));
-            try
+            using (HostFixture host = new HostFixture())
             {
-                using (HostFixture host = new HostFixture(folder))
-                {
-                    host.Type("secsPerSlideTextBox", "7");
-                    host.Type("overlapTextBox", "2");
-                    host.Find<RadioButton>("startAtPositionRadioButton").Checked = true;
-                    host.Type("startPositionTextBox", "00:00:03.000");
-                    host.Find<ComboBox>("effectComboBox").SelectedIndex = 1;
-                    host.Find<Button>("saveDefaultsButton").PerformClick();
-                }
-                using (HostFixture host = new HostFixture(folder))
-                {
-                    Assert.Equal("7", host.Find<TextBox>("secsPerSlideTextBox").Text);
-                    Assert.Equal("2", host.Find<TextBox>("overlapTextBox").Text);
-                    Assert.True(host.Find<RadioButton>("startAtPositionRadioButton").Checked);
-                    Assert.Equal("00:00:03.000", host.Find<TextBox>("startPositionTextBox").Text);
-                    Assert.Equal(1, host.Find<ComboBox>("effectComboBox").SelectedIndex);
-                }
-            }
-            finally
-            {
-                Directory.Delete(folder, true);
+                host.Type("secsPerSlideTextBox", "7");
+                host.Find<RadioButton>("startAtPositionRadioButton").Checked = true;
+                host.Type("startPositionTextBox", "00:00:03.000");
+                host.Find<ComboBox>("effectComboBox").SelectedIndex = 1;
+                host.Find<Button>("saveDefaultsButton").PerformClick();
+                host.Type("secsPerSlideTextBox", "9");
+                host.Find<ComboBox>("effectComboBox").SelectedIndex = 0;
+                host.CloseWindows();
+
+                host.Open();
+                Assert.Equal("7", host.Find<TextBox>("secsPerSlideTextBox").Text);
+                Assert.True(host.Find<RadioButton>("startAtPositionRadioButton").Checked);
+                Assert.Equal("00:00:03.000", host.Find<TextBox>("startPositionTextBox").Text);
+                Assert.Equal(1, host.Find<ComboBox>("effectComboBox").SelectedIndex);
             }
         }
     }

@@ -25,20 +25,11 @@ namespace Sony.Vegas.Slideshow.Tests
         internal readonly string Folder;
         internal readonly Project Project = new Project(1920, 1080, 1.0);
         internal readonly SlideshowMediator Mediator;
-        internal readonly SlideshowView View;
-        private readonly bool ownsFolder;
+        internal SlideshowView View { get; private set; }
 
-        internal HostFixture() : this(null)
+        internal HostFixture()
         {
-        }
-
-        /// <summary>
-        /// A fixture given the folder of an earlier one shares its saved settings.
-        /// </summary>
-        internal HostFixture(string folder)
-        {
-            this.ownsFolder = (folder == null);
-            this.Folder = folder ?? Path.Combine(Path.GetTempPath(), "slideshow-" + Guid.NewGuid().ToString("N"));
+            this.Folder = Path.Combine(Path.GetTempPath(), "slideshow-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(this.Folder);
             PlugInNode transitions = new PlugInNode("Transitions", Guid.Empty);
             transitions.Children.Add(new PlugInNode("Page Roll", PageRoll, "Slow", "Fast"));
@@ -49,9 +40,27 @@ namespace Sony.Vegas.Slideshow.Tests
             SlideshowModule module = new SlideshowModule();
             module.InitializeModule(vegas);
             this.Mediator = module.GetCustomCommands().Cast<SlideshowMediator>().Single();
+            this.Open();
+        }
+
+        /// <summary>
+        /// Invokes the command, which opens the panel.
+        /// </summary>
+        internal void Open()
+        {
             this.Mediator.DoInvoke();
             Application.DoEvents();
             this.View = Application.OpenForms.Cast<Form>().SelectMany(form => form.Controls.Find("SlideshowView", true)).OfType<SlideshowView>().Single();
+        }
+
+        internal void CloseWindows()
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+            {
+                form.Close();
+                form.Dispose();
+            }
+            Application.DoEvents();
         }
 
         internal List<VideoEvent> Events
@@ -129,16 +138,8 @@ namespace Sony.Vegas.Slideshow.Tests
 
         public void Dispose()
         {
-            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-            {
-                form.Close();
-                form.Dispose();
-            }
-            Application.DoEvents();
-            if (this.ownsFolder)
-            {
-                Directory.Delete(this.Folder, true);
-            }
+            this.CloseWindows();
+            Directory.Delete(this.Folder, true);
         }
     }
 }
