@@ -59,11 +59,21 @@ namespace Sony.Vegas.Slideshow {
         /// </summary>
         public void RotateClockwise() {
             _orientation = (RotationType)(((int)_orientation + 90) % 360);
-            _image.RotateFlip(RotateFlipType.Rotate90FlipNone);
+            Turn(RotateFlipType.Rotate90FlipNone);
         }
         public void RotateCounterClockwise() {
             _orientation = (RotationType)(((int)_orientation + 270) % 360);
-            _image.RotateFlip(RotateFlipType.Rotate270FlipNone);
+            Turn(RotateFlipType.Rotate270FlipNone);
+        }
+        /// <summary>
+        /// The image is turned as a new copy: GDI+ under Mono can crash turning a decoded JPEG
+        /// in place once it has been drawn.
+        /// </summary>
+        private void Turn(RotateFlipType rotation) {
+            Image turned = new Bitmap(_image);
+            turned.RotateFlip(rotation);
+            _image.Dispose();
+            _image = turned;
         }
 
         #region IDisposable Members

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -18,7 +19,7 @@ namespace Sony.Vegas.Slideshow.Tests
         {
             using (HostFixture host = new HostFixture())
             {
-                host.AddPictures("a.png", "b.png", "c.png");
+                host.AddPictures("a.jpg", "b.jpg", "c.jpg");
                 host.Type("secsPerSlideTextBox", "5");
                 host.Type("overlapTextBox", "1");
                 host.Find<RadioButton>("startAtPositionRadioButton").Checked = true;
@@ -30,7 +31,7 @@ namespace Sony.Vegas.Slideshow.Tests
                 Assert.Single(host.Project.Tracks);
                 Assert.Equal(new double[] { 0, 4, 8 }, host.Events.Select(e => HostFixture.Seconds(e.Start)));
                 Assert.All(host.Events, e => Assert.Equal(5.0, HostFixture.Seconds(e.Length)));
-                Assert.Equal(new[] { "a.png", "b.png", "c.png" }, host.Events.Select(FileOf));
+                Assert.Equal(new[] { "a.jpg", "b.jpg", "c.jpg" }, host.Events.Select(FileOf));
                 Assert.Equal("00:00:13.000", host.Find<TextBox>("actualSlideshowLengthTextBox").Text);
 
                 host.Find<RadioButton>("startAtCursorRadioButton").Checked = true;
@@ -45,7 +46,7 @@ namespace Sony.Vegas.Slideshow.Tests
         {
             using (HostFixture host = new HostFixture())
             {
-                host.AddPictures("a.png", "b.png", "c.png");
+                host.AddPictures("a.jpg", "b.jpg", "c.jpg");
                 host.Type("overlapTextBox", "1");
                 host.Find<RadioButton>("totalLengthRadioButton").Checked = true;
                 host.Type("totalLengthTextBox", "12");
@@ -63,29 +64,29 @@ namespace Sony.Vegas.Slideshow.Tests
         {
             using (HostFixture host = new HostFixture())
             {
-                host.AddPictures("a.png", "missing.png", "broken.png", "d.png");
-                File.Delete(Path.Combine(host.Folder, "missing.png"));
-                File.Delete(Path.Combine(host.Folder, "broken.png"));
-                File.WriteAllText(Path.Combine(host.Folder, "broken.png"), "not a picture");
+                host.AddPictures("a.jpg", "missing.jpg", "broken.jpg", "d.jpg");
+                File.Delete(Path.Combine(host.Folder, "missing.jpg"));
+                File.Delete(Path.Combine(host.Folder, "broken.jpg"));
+                File.WriteAllText(Path.Combine(host.Folder, "broken.jpg"), "not a picture");
                 host.Mediator.SetStartAtCursor(false);
                 host.Mediator.SetSlideLength(5);
                 host.Mediator.SetOverlap(1);
 
                 CreateSlideshowException prompt = Assert.Throws<CreateSlideshowException>(() => host.Mediator.CreateSlideshow());
                 Assert.Equal(new List<PictureErrorCode> { PictureErrorCode.FileNotFound, PictureErrorCode.CouldNotRead }, prompt.Errors.Select(e => e.Code).ToList());
-                Assert.Equal(new[] { "missing.png", "broken.png" }, prompt.Errors.Select(e => Path.GetFileName(e.Path)));
+                Assert.Equal(new[] { "missing.jpg", "broken.jpg" }, prompt.Errors.Select(e => Path.GetFileName(e.Path)));
                 Assert.Empty(host.Project.Tracks);
 
                 host.Mediator.CreateSlideshow(CreateSlideshowMode.InsertEmptyEventsForBadFiles);
-                Assert.Equal(new[] { "a.png", "", "", "d.png" }, host.Events.Select(FileOf));
+                Assert.Equal(new[] { "a.jpg", "", "", "d.jpg" }, host.Events.Select(FileOf));
                 Assert.Equal(new double[] { 0, 4, 8, 12 }, host.Events.Select(e => HostFixture.Seconds(e.Start)));
                 Assert.Equal(4, host.Pictures.Count);
 
                 host.Mediator.CreateSlideshow(CreateSlideshowMode.SkipBadFiles);
                 List<VideoEvent> skipped = host.Events.Skip(4).ToList();
-                Assert.Equal(new[] { "a.png", "d.png" }, skipped.Select(FileOf));
+                Assert.Equal(new[] { "a.jpg", "d.jpg" }, skipped.Select(FileOf));
                 Assert.Equal(new double[] { 0, 4 }, skipped.Select(e => HostFixture.Seconds(e.Start)));
-                Assert.Equal(new[] { "a.png", "d.png" }, host.Pictures.Select(p => p.Filename));
+                Assert.Equal(new[] { "a.jpg", "d.jpg" }, host.Pictures.Select(p => p.Filename));
                 Assert.Equal(2, host.Thumbnails.Count);
             }
         }
@@ -95,7 +96,15 @@ namespace Sony.Vegas.Slideshow.Tests
         {
             using (HostFixture host = new HostFixture())
             {
-                host.AddPictures("a.png", "b.png");
+                host.AddPictures("a.jpg", "b.jpg");
+                // The panel draws the thumbnails before they are turned.
+                foreach (Control thumbnail in host.Thumbnails)
+                {
+                    using (Bitmap shown = new Bitmap(thumbnail.Width, thumbnail.Height))
+                    {
+                        thumbnail.DrawToBitmap(shown, new Rectangle(Point.Empty, shown.Size));
+                    }
+                }
                 host.Click(host.Thumbnails[0]);
                 host.ClickCommand(IconID.RotateLeft);
                 host.Click(host.Thumbnails[1]);

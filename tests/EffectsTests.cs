@@ -28,7 +28,7 @@ namespace Sony.Vegas.Slideshow.Tests
             using (HostFixture host = new HostFixture())
             {
                 Dictionary<Guid, string> presets = new Dictionary<Guid, string> { { HostFixture.PageRoll, null }, { HostFixture.Dissolve, "Hard" }, { HostFixture.Push, "Up" } };
-                host.AddPictures("a.png", "b.png", "c.png", "d.png", "e.png", "f.png");
+                host.AddPictures("a.jpg", "b.jpg", "c.jpg", "d.jpg", "e.jpg", "f.jpg");
                 host.Mediator.CreateSlideshow();
                 Assert.All(host.Events, e => Assert.Equal(presets[e.FadeIn.Transition.PlugIn.ClassID], e.FadeIn.Transition.Preset));
             }
@@ -39,7 +39,7 @@ namespace Sony.Vegas.Slideshow.Tests
         {
             using (HostFixture host = new HostFixture())
             {
-                host.AddPictures("a.png");
+                host.AddPictures("a.jpg");
                 host.Find<ComboBox>("effectComboBox").SelectedIndex = 0;
                 host.Mediator.CreateSlideshow();
                 VideoEvent fade = host.Events.Single();

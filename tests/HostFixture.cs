@@ -87,7 +87,7 @@ namespace Sony.Vegas.Slideshow.Tests
                 {
                     graphics.Clear(Color.SteelBlue);
                 }
-                bitmap.Save(path, ImageFormat.Png);
+                bitmap.Save(path, ImageFormat.Jpeg);
             }
             return path;
         }

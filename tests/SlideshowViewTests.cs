@@ -17,16 +17,16 @@ namespace Sony.Vegas.Slideshow.Tests
         }
 
         [Theory]
-        [InlineData("removeRadioButton", "continueButton", new[] { "a.png", "c.png" }, 2)]
-        [InlineData("replaceRadioButton", "continueButton", new[] { "a.png", "", "c.png" }, 3)]
+        [InlineData("removeRadioButton", "continueButton", new[] { "a.jpg", "c.jpg" }, 2)]
+        [InlineData("replaceRadioButton", "continueButton", new[] { "a.jpg", "", "c.jpg" }, 3)]
         [InlineData("removeRadioButton", "cancelButton", new string[0], 3)]
         public void TheAnswerToTheErrorDialogPicksTheCreateMode(string choice, string button, string[] events, int pictures)
         {
             using (HostFixture host = new HostFixture())
             using (Timer answer = new Timer())
             {
-                host.AddPictures("a.png", "b.png", "c.png");
-                File.Delete(Path.Combine(host.Folder, "b.png"));
+                host.AddPictures("a.jpg", "b.jpg", "c.jpg");
+                File.Delete(Path.Combine(host.Folder, "b.jpg"));
                 answer.Interval = 50;
                 answer.Tick += delegate
                 {
@@ -51,18 +51,18 @@ namespace Sony.Vegas.Slideshow.Tests
         {
             using (HostFixture host = new HostFixture())
             {
-                List<string> paths = new[] { "img10.png", "img2.png", "IMG1.png" }.Select(name => host.MakePicture(name, 640, 480)).ToList();
+                List<string> paths = new[] { "img10.jpg", "img2.jpg", "IMG1.jpg" }.Select(name => host.MakePicture(name, 640, 480)).ToList();
                 File.SetLastWriteTime(paths[0], new DateTime(2022, 1, 1));
                 File.SetLastWriteTime(paths[1], new DateTime(2020, 1, 1));
                 File.SetLastWriteTime(paths[2], new DateTime(2021, 1, 1));
                 host.Mediator.AddPhotos(paths);
                 host.ClickCommand(IconID.Alphabetical);
-                AssertOrder(host, "IMG1.png", "img2.png", "img10.png");
+                AssertOrder(host, "IMG1.jpg", "img2.jpg", "img10.jpg");
                 host.ClickCommand(IconID.ReverseAlphabetical);
-                AssertOrder(host, "img10.png", "img2.png", "IMG1.png");
+                AssertOrder(host, "img10.jpg", "img2.jpg", "IMG1.jpg");
 
                 host.ClickCommand(IconID.Chronological);
-                AssertOrder(host, "img2.png", "IMG1.png", "img10.png");
+                AssertOrder(host, "img2.jpg", "IMG1.jpg", "img10.jpg");
             }
         }
 
@@ -71,11 +71,11 @@ namespace Sony.Vegas.Slideshow.Tests
         {
             using (HostFixture host = new HostFixture())
             {
-                host.AddPictures("a.png", "b.png", "c.png", "d.png");
+                host.AddPictures("a.jpg", "b.jpg", "c.jpg", "d.jpg");
                 Drop(host, 0, 2, 0.75);
-                AssertOrder(host, "b.png", "c.png", "a.png", "d.png");
+                AssertOrder(host, "b.jpg", "c.jpg", "a.jpg", "d.jpg");
                 Drop(host, 3, 1, 0.25);
-                AssertOrder(host, "b.png", "d.png", "c.png", "a.png");
+                AssertOrder(host, "b.jpg", "d.jpg", "c.jpg", "a.jpg");
             }
         }
 
@@ -93,22 +93,22 @@ namespace Sony.Vegas.Slideshow.Tests
         {
             using (HostFixture host = new HostFixture())
             {
-                host.AddPictures("a.png", "b.png", "c.png", "d.png", "e.png");
+                host.AddPictures("a.jpg", "b.jpg", "c.jpg", "d.jpg", "e.jpg");
                 host.Click(host.Thumbnails[1]);
                 host.ClickCommand(IconID.Increment);
-                AssertOrder(host, "a.png", "c.png", "b.png", "d.png", "e.png");
+                AssertOrder(host, "a.jpg", "c.jpg", "b.jpg", "d.jpg", "e.jpg");
                 host.ClickCommand(IconID.Decrement);
                 host.ClickCommand(IconID.Decrement);
-                AssertOrder(host, "b.png", "a.png", "c.png", "d.png", "e.png");
+                AssertOrder(host, "b.jpg", "a.jpg", "c.jpg", "d.jpg", "e.jpg");
 
                 // A block at an end stays, and keeps its order.
                 host.Mediator.MovePicturesForward(new List<int> { 3, 4 });
                 host.Mediator.MovePicturesBackward(new List<int> { 0, 2 });
-                AssertOrder(host, "b.png", "c.png", "a.png", "d.png", "e.png");
+                AssertOrder(host, "b.jpg", "c.jpg", "a.jpg", "d.jpg", "e.jpg");
 
                 host.Click(host.Thumbnails[2]);
                 host.ClickCommand(IconID.Delete);
-                AssertOrder(host, "b.png", "c.png", "d.png", "e.png");
+                AssertOrder(host, "b.jpg", "c.jpg", "d.jpg", "e.jpg");
             }
         }
     }
