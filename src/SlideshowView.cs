@@ -741,20 +741,18 @@ namespace Sony.Vegas.Slideshow
             // 
             // startAtCursorRadioButton
             // 
-            this.startAtCursorRadioButton.AutoSize = true;
             this.startAtCursorRadioButton.Location = new System.Drawing.Point(10, 20);
             this.startAtCursorRadioButton.Name = "startAtCursorRadioButton";
-            this.startAtCursorRadioButton.Size = new System.Drawing.Size(160, 17);
+            this.startAtCursorRadioButton.Size = new System.Drawing.Size(160, 20);
             this.startAtCursorRadioButton.TabIndex = 0;
             this.startAtCursorRadioButton.Text = "startAtCursorRadioButton";
             this.startAtCursorRadioButton.CheckedChanged += new System.EventHandler(this.startAtCursorRadioButton_CheckedChanged);
             // 
             // startAtPositionRadioButton
             // 
-            this.startAtPositionRadioButton.AutoSize = true;
             this.startAtPositionRadioButton.Location = new System.Drawing.Point(10, 44);
             this.startAtPositionRadioButton.Name = "startAtPositionRadioButton";
-            this.startAtPositionRadioButton.Size = new System.Drawing.Size(160, 17);
+            this.startAtPositionRadioButton.Size = new System.Drawing.Size(160, 20);
             this.startAtPositionRadioButton.TabIndex = 1;
             this.startAtPositionRadioButton.Text = "startAtPositionRadioButton";
             // 
@@ -789,10 +787,9 @@ namespace Sony.Vegas.Slideshow
             // 
             // pictureLengthRadioButton
             // 
-            this.pictureLengthRadioButton.AutoSize = true;
             this.pictureLengthRadioButton.Location = new System.Drawing.Point(10, 20);
             this.pictureLengthRadioButton.Name = "pictureLengthRadioButton";
-            this.pictureLengthRadioButton.Size = new System.Drawing.Size(150, 17);
+            this.pictureLengthRadioButton.Size = new System.Drawing.Size(155, 20);
             this.pictureLengthRadioButton.TabIndex = 0;
             this.pictureLengthRadioButton.Text = "pictureLengthRadioButton";
             this.pictureLengthRadioButton.CheckedChanged += new System.EventHandler(this.pictureLengthRadioButton_CheckedChanged);
@@ -808,10 +805,9 @@ namespace Sony.Vegas.Slideshow
             // 
             // totalLengthRadioButton
             // 
-            this.totalLengthRadioButton.AutoSize = true;
             this.totalLengthRadioButton.Location = new System.Drawing.Point(10, 46);
             this.totalLengthRadioButton.Name = "totalLengthRadioButton";
-            this.totalLengthRadioButton.Size = new System.Drawing.Size(150, 17);
+            this.totalLengthRadioButton.Size = new System.Drawing.Size(155, 20);
             this.totalLengthRadioButton.TabIndex = 2;
             this.totalLengthRadioButton.Text = "totalLengthRadioButton";
             // 

@@ -6,9 +6,7 @@ namespace Sony.Vegas
 {
     public enum CommandCategory
     {
-        Tools,
-        Edit,
-        View
+        Tools
     }
 
     /// <summary>
