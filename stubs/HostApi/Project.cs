@@ -26,7 +26,7 @@ namespace Sony.Vegas
         /// </summary>
         public VideoTrack AddVideoTrack()
         {
-            VideoTrack track = new VideoTrack(this);
+            VideoTrack track = new VideoTrack();
             this.Tracks.Add(track);
             UndoBlock.Record(() => this.Tracks.Remove(track));
             return track;
@@ -91,13 +91,10 @@ namespace Sony.Vegas
 
     public class Track
     {
-        internal Track(Project project)
+        internal Track()
         {
-            this.Project = project;
             this.Events = new List<TrackEvent>();
         }
-
-        public Project Project { get; private set; }
 
         public bool Selected { get; set; }
 
@@ -114,8 +111,7 @@ namespace Sony.Vegas
 
     public class VideoTrack : Track
     {
-        internal VideoTrack(Project project)
-            : base(project)
+        internal VideoTrack()
         {
         }
 
@@ -138,7 +134,7 @@ namespace Sony.Vegas
                 throw new ArgumentNullException("length");
             }
 
-            VideoEvent videoEvent = new VideoEvent(this, start, length);
+            VideoEvent videoEvent = new VideoEvent(start, length);
             this.Events.Add(videoEvent);
             UndoBlock.Record(() => this.Events.Remove(videoEvent));
             return videoEvent;
@@ -147,14 +143,11 @@ namespace Sony.Vegas
 
     public class TrackEvent
     {
-        internal TrackEvent(Track track, Timecode start, Timecode length)
+        internal TrackEvent(Timecode start, Timecode length)
         {
-            this.Track = track;
             this.Start = start;
             this.Length = length;
         }
-
-        public Track Track { get; private set; }
 
         public Timecode Start { get; private set; }
 
@@ -163,8 +156,8 @@ namespace Sony.Vegas
 
     public class VideoEvent : TrackEvent
     {
-        internal VideoEvent(Track track, Timecode start, Timecode length)
-            : base(track, start, length)
+        internal VideoEvent(Timecode start, Timecode length)
+            : base(start, length)
         {
             this.FadeIn = new Fade();
             this.VideoMotion = new VideoMotion();
