@@ -876,11 +876,12 @@ namespace Sony.Vegas.Slideshow {
         }
 
         /// <summary>
-        /// The picture list is disposed here, so the mediator must not be used for pictures after
-        /// the window closes.
+        /// The picture list is disposed here and the mediator keeps an empty one, so a panel
+        /// opened later starts with no pictures.
         /// </summary>
         internal void Closed() {
             this._settings.Pictures.Dispose();
+            this._settings.Pictures = new PictureList();
         }
 
         private const string PROJECT_SETTINGS = "SlideshowSettings.xml";

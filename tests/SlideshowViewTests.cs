@@ -79,6 +79,26 @@ namespace Sony.Vegas.Slideshow.Tests
             }
         }
 
+        [Fact]
+        public void TheCommandKeepsAnOpenPanelAndAPanelOpenedAfterACloseStartsEmpty()
+        {
+            using (HostFixture host = new HostFixture())
+            {
+                SlideshowView first = host.View;
+                host.AddPictures("a.jpg", "b.jpg");
+                host.Open();
+                Assert.Same(first, host.View);
+                Assert.Equal(2, host.Thumbnails.Count);
+
+                host.CloseWindows();
+                host.Open();
+                Assert.NotSame(first, host.View);
+                Assert.Empty(host.Thumbnails);
+                host.Find<Button>("createButton").PerformClick();
+                Assert.Empty(host.Events);
+            }
+        }
+
         private static void Drop(HostFixture host, int from, int onto, double across)
         {
             host.Click(host.Thumbnails[from]);

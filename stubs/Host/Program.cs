@@ -1,5 +1,6 @@
 // Stand-in for the host editor program: a main window, a 1920x1080 project and a few
-// transitions; it loads the slideshow module, opens its panel and prints the timeline on exit.
+// transitions; it loads the slideshow module, opens its panel (again from Tools), keeps its host
+// settings in a file between runs and prints the timeline on exit.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -24,6 +25,8 @@ namespace SlideshowHost
             ToolStripMenuItem file = new ToolStripMenuItem("File");
             file.DropDownItems.Add("Exit", null, (sender, e) => mainWindow.Close());
             menu.Items.Add(file);
+            ToolStripMenuItem tools = new ToolStripMenuItem("Tools");
+            menu.Items.Add(tools);
             mainWindow.MainMenuStrip = menu;
             mainWindow.Controls.Add(menu);
 
@@ -37,10 +40,16 @@ namespace SlideshowHost
 
             string plugInFolder = Path.GetDirectoryName(typeof(SlideshowModule).Assembly.Location);
             Vegas vegas = new Vegas(project, transitions, plugInFolder) { MainWindow = mainWindow };
+            string settingsFile = Path.Combine(vegas.GetApplicationDataPath(Environment.SpecialFolder.ApplicationData), "HostSettings.txt");
+            LoadHostSettings(settingsFile);
 
             SlideshowModule module = new SlideshowModule();
             module.InitializeModule(vegas);
             ICollection commands = module.GetCustomCommands();
+            foreach (CustomCommand command in commands)
+            {
+                tools.DropDownItems.Add(command.Name, null, (sender, e) => command.DoInvoke());
+            }
             mainWindow.Shown += (sender, e) =>
             {
                 foreach (CustomCommand command in commands)
@@ -50,7 +59,38 @@ namespace SlideshowHost
             };
 
             Application.Run(mainWindow);
+            SaveHostSettings(settingsFile);
             PrintTimeline(project);
+        }
+
+        /// <summary>
+        /// Reads the host settings that Vegas.COM holds: the slideshow's prefs path on the first
+        /// line and the last add-pictures folder on the second. An empty line leaves it unset.
+        /// </summary>
+        private static void LoadHostSettings(string file)
+        {
+            if (!File.Exists(file))
+            {
+                return;
+            }
+            string[] lines = File.ReadAllLines(file);
+            if (lines.Length > 0 && lines[0].Length > 0)
+            {
+                Vegas.COM.SetSpecialPrefsPath(SpecialPrefsPathID.SlideshowPhotos, lines[0]);
+            }
+            if (lines.Length > 1 && lines[1].Length > 0)
+            {
+                Vegas.COM.SetLastAddPicturesDirectory(lines[1]);
+            }
+        }
+
+        private static void SaveHostSettings(string file)
+        {
+            string prefsPath;
+            string lastFolder;
+            Vegas.COM.GetSpecialPrefsPath(SpecialPrefsPathID.SlideshowPhotos, out prefsPath);
+            Vegas.COM.GetLastAddPicturesDirectory(out lastFolder);
+            File.WriteAllLines(file, new string[] { prefsPath ?? string.Empty, lastFolder ?? string.Empty });
         }
 
         private static void PrintTimeline(Project project)

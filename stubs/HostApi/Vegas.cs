@@ -16,7 +16,8 @@ namespace Sony.Vegas
     }
 
     /// <summary>
-    /// The host's settings, kept in memory for the life of the process.
+    /// The host's settings, kept in memory for the life of the process; the host program keeps
+    /// them in a file between runs.
     /// </summary>
     public class ComInterface
     {
@@ -185,7 +186,8 @@ namespace Sony.Vegas
         }
 
         /// <summary>
-        /// Shows the control in a window of its own with a caption strip at the top.
+        /// Shows the control in a window of its own with a caption strip at the top, whose button
+        /// closes it.
         /// </summary>
         public void LoadDockView(DockableControl control)
         {
@@ -225,6 +227,17 @@ namespace Sony.Vegas
                 control.InvokeCaptionDoubleClick(args);
                 window.ClientSize = new Size(args.ControlSize.Width, args.ControlSize.Height + caption.Height);
             };
+            // Mono draws no text on a button this low, so the close button is a framed label.
+            Label close = new Label();
+            close.Dock = DockStyle.Right;
+            close.Width = caption.Height + 8;
+            close.Text = "X";
+            close.TextAlign = ContentAlignment.MiddleCenter;
+            close.BorderStyle = BorderStyle.FixedSingle;
+            close.BackColor = SystemColors.Control;
+            close.ForeColor = SystemColors.ControlText;
+            close.Click += (sender, e) => window.Close();
+            caption.Controls.Add(close);
 
             // Docking is laid out from the last control added, so the strip takes the top first
             // and the panel fills what is left.
