@@ -13,32 +13,22 @@ namespace Sony.Vegas
     public class UndoBlock : IDisposable
     {
         [ThreadStatic]
-        private static List<UndoBlock> openBlocks;
+        private static UndoBlock innermost;
 
+        private readonly UndoBlock outer;
         private readonly List<Action> undoActions = new List<Action>();
         private bool disposed;
 
         public UndoBlock(string name)
         {
             this.Name = name;
-            UndoBlock.OpenBlocks.Add(this);
+            this.outer = UndoBlock.innermost;
+            UndoBlock.innermost = this;
         }
 
         public string Name { get; private set; }
 
         public bool Cancel { get; set; }
-
-        private static List<UndoBlock> OpenBlocks
-        {
-            get
-            {
-                if (UndoBlock.openBlocks == null)
-                {
-                    UndoBlock.openBlocks = new List<UndoBlock>();
-                }
-                return UndoBlock.openBlocks;
-            }
-        }
 
         public void Dispose()
         {
@@ -47,18 +37,7 @@ namespace Sony.Vegas
                 return;
             }
             this.disposed = true;
-
-            // Blocks opened inside this one and not yet closed are closed with it.
-            List<UndoBlock> open = UndoBlock.OpenBlocks;
-            int index = open.LastIndexOf(this);
-            while (index >= 0 && open.Count - 1 > index)
-            {
-                open[open.Count - 1].Dispose();
-            }
-            if (index >= 0)
-            {
-                open.RemoveAt(index);
-            }
+            UndoBlock.innermost = this.outer;
 
             if (this.Cancel)
             {
@@ -67,9 +46,9 @@ namespace Sony.Vegas
                     this.undoActions[i]();
                 }
             }
-            else if (open.Count > 0)
+            else if (this.outer != null)
             {
-                open[open.Count - 1].undoActions.AddRange(this.undoActions);
+                this.outer.undoActions.AddRange(this.undoActions);
             }
             this.undoActions.Clear();
         }
@@ -79,10 +58,9 @@ namespace Sony.Vegas
         /// </summary>
         internal static void Record(Action undo)
         {
-            List<UndoBlock> open = UndoBlock.OpenBlocks;
-            if (open.Count > 0)
+            if (UndoBlock.innermost != null)
             {
-                open[open.Count - 1].undoActions.Add(undo);
+                UndoBlock.innermost.undoActions.Add(undo);
             }
         }
     }
