@@ -13,17 +13,25 @@ namespace Sony.Vegas.Slideshow {
         private Image _image;
         private readonly FileInfo _fileInfo;
         private readonly BitmapMetadata _metadata;
+        private readonly Stream _stream;
         private RotationType _orientation = RotationType.Original;
         
         /// <summary>
         /// Loads the image through GDI+ for display and WPF imaging only for metadata; the stream
-        /// stays open for the life of this object.
+        /// stays open for the life of this object, and both are released when it is disposed or
+        /// the metadata can't be read.
         /// </summary>
         public Picture(string path) {
             _image = Image.FromFile( path );
             this._fileInfo = new FileInfo(path);
-            Stream stream = _fileInfo.OpenRead();
-            BitmapFrame frame = BitmapFrame.Create(stream, BitmapCreateOptions.DelayCreation, BitmapCacheOption.Default);
+            this._stream = _fileInfo.OpenRead();
+            BitmapFrame frame;
+            try {
+                frame = BitmapFrame.Create(this._stream, BitmapCreateOptions.DelayCreation, BitmapCacheOption.Default);
+            } catch (Exception) {
+                this.Dispose();
+                throw;
+            }
             
             // Unfortunately BitmapFrame.Create will not throw an exception for unsupported image types and will just return a null object
             if (frame != null) {
@@ -79,11 +87,12 @@ namespace Sony.Vegas.Slideshow {
         #region IDisposable Members
 
         /// <summary>
-        /// Only the GDI+ image is released here; callers must dispose every Picture they no longer
-        /// hold.
+        /// The GDI+ image and the metadata stream are released here; callers must dispose every
+        /// Picture they no longer hold.
         /// </summary>
         public void Dispose() {
             this._image.Dispose();
+            this._stream.Dispose();
         }
 
         #endregion

@@ -8,7 +8,8 @@ namespace Sony.Vegas.Slideshow {
     internal class SlideshowMediator : CustomCommand {
         /// <summary>
         /// This list loads lazily from the XML beside the install directory and is sorted once. A
-        /// read failure is swallowed, so _effects stays null and the next access tries again.
+        /// read failure is swallowed, so _effects stays null, this access returns null and the next
+        /// access tries again.
         /// </summary>
         internal List<SlideshowTransitionSet> EffectsList {
             get {
@@ -21,7 +22,9 @@ namespace Sony.Vegas.Slideshow {
                 }
                 // Validation runs on every access, so sets drop transitions whose plug-in is no
                 // longer installed.
-                this.ValidateEffects();
+                if(this._effects != null) {
+                    this.ValidateEffects();
+                }
                 return this._effects;
             }
         }

@@ -119,9 +119,14 @@ namespace Sony.Vegas.Slideshow
 
         private void HandleLoad(object sender, EventArgs e)
         {
-            // The list is filled first, so the effect that the defaults report can be selected.
+            // The list is filled first, so the effect that the defaults report can be selected. An
+            // unreadable transitions file leaves it empty until the panel next opens.
+            List<SlideshowTransitionSet> effects = this.mediator.EffectsList;
             this.effectComboBox.Items.Clear();
-            this.effectComboBox.Items.AddRange(this.mediator.EffectsList.ToArray());
+            if (effects != null)
+            {
+                this.effectComboBox.Items.AddRange(effects.ToArray());
+            }
             this.mediator.LoadDefaultSettings();
         }
 
@@ -469,12 +474,13 @@ namespace Sony.Vegas.Slideshow
 
         /// <summary>
         /// The list's set of the same name is selected, which hands its transitions to the
-        /// settings; where none matches, the default set is taken.
+        /// settings; where none matches, the default set is taken if the list holds it, else
+        /// none is selected and the settings keep theirs.
         /// </summary>
         private void HandleSelectedEffectChanged(object sender, SelectedEffectChangedEventArgs e)
         {
             int index = this.effectComboBox.Items.IndexOf(e.SelectedEffect);
-            if (index < 0)
+            if ((index < 0) && (SlideshowConstants.DEFAULT_EFFECT_INDEX < this.effectComboBox.Items.Count))
             {
                 this.mediator.SetEffectsList();
                 index = SlideshowConstants.DEFAULT_EFFECT_INDEX;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace Sony.Vegas.Slideshow
@@ -9,7 +10,7 @@ namespace Sony.Vegas.Slideshow
         {
             reader.Read();
             Double result;
-            Double.TryParse(reader.Value, out result);
+            Double.TryParse(reader.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result);
             reader.Read();
             return result;
         }

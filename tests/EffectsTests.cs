@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -19,6 +21,17 @@ namespace Sony.Vegas.Slideshow.Tests
                 Assert.Equal(SlideshowConstants.DEFAULT_EFFECT_INDEX, host.Find<ComboBox>("effectComboBox").SelectedIndex);
                 Assert.Equal(new[] { HostFixture.PageRoll, HostFixture.Dissolve, HostFixture.Push }, sets[4].Transitions.Select(t => t.ClassID));
                 Assert.All(sets.Take(4), s => Assert.False(s.HasTransitions));
+            }
+
+            // An unreadable file leaves the panel with no sets, and is read again when it next opens.
+            using (HostFixture host = new HostFixture("<transitions-list><transition-set>"))
+            {
+                Assert.Empty(host.Find<ComboBox>("effectComboBox").Items);
+                File.Copy(Path.Combine(Path.GetDirectoryName(typeof(SlideshowModule).Assembly.Location), HostFixture.TransitionsFile), Path.Combine(host.Folder, HostFixture.TransitionsFile), true);
+                host.CloseWindows();
+                host.Open();
+                Assert.Equal(5, host.Find<ComboBox>("effectComboBox").Items.Count);
+                Assert.Equal(SlideshowConstants.DEFAULT_EFFECT_INDEX, host.Find<ComboBox>("effectComboBox").SelectedIndex);
             }
         }
 
@@ -65,7 +78,7 @@ namespace Sony.Vegas.Slideshow.Tests
         {
             using (HostFixture host = new HostFixture())
             {
-                host.Type("secsPerSlideTextBox", "7");
+                host.Type("secsPerSlideTextBox", 7.5.ToString());
                 host.Find<RadioButton>("startAtPositionRadioButton").Checked = true;
                 host.Type("startPositionTextBox", "00:00:03.000");
                 host.Find<ComboBox>("effectComboBox").SelectedIndex = 1;
@@ -74,8 +87,18 @@ namespace Sony.Vegas.Slideshow.Tests
                 host.Find<ComboBox>("effectComboBox").SelectedIndex = 0;
                 host.CloseWindows();
 
-                host.Open();
-                Assert.Equal("7", host.Find<TextBox>("secsPerSlideTextBox").Text);
+                // The file is read back the same where the decimal separator is a comma.
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    host.Open();
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
+                Assert.Equal("7,5", host.Find<TextBox>("secsPerSlideTextBox").Text);
                 Assert.True(host.Find<RadioButton>("startAtPositionRadioButton").Checked);
                 Assert.Equal("00:00:03.000", host.Find<TextBox>("startPositionTextBox").Text);
                 Assert.Equal(1, host.Find<ComboBox>("effectComboBox").SelectedIndex);

@@ -22,20 +22,30 @@ namespace Sony.Vegas.Slideshow.Tests
         internal static readonly Guid Dissolve = new Guid("a6c9ef42-1467-47be-8dff-0fc2fec07502");
         internal static readonly Guid Push = new Guid("f611a8e3-d63c-11d2-8305-00c04f68f454");
 
+        internal const string TransitionsFile = "Sony.Vegas.Slideshow.xml";
+
         internal readonly string Folder;
         internal readonly Project Project = new Project(1920, 1080, 1.0);
         internal readonly SlideshowMediator Mediator;
         internal SlideshowView View { get; private set; }
 
-        internal HostFixture()
+        /// <param name="transitionsXml">When given, the transitions file the plug-in reads, placed in
+        /// Folder as its installation directory.</param>
+        internal HostFixture(string transitionsXml = null)
         {
             this.Folder = Path.Combine(Path.GetTempPath(), "slideshow-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(this.Folder);
+            string installation = Path.GetDirectoryName(typeof(SlideshowModule).Assembly.Location);
+            if (transitionsXml != null)
+            {
+                File.WriteAllText(Path.Combine(this.Folder, TransitionsFile), transitionsXml);
+                installation = this.Folder;
+            }
             PlugInNode transitions = new PlugInNode("Transitions", Guid.Empty);
             transitions.Children.Add(new PlugInNode("Page Roll", PageRoll, "Slow", "Fast"));
             transitions.Children.Add(new PlugInNode("Dissolve", Dissolve, "Soft", "Hard"));
             transitions.Children.Add(new PlugInNode("Push", Push, "Left", "Right", "Up"));
-            Vegas vegas = new Vegas(this.Project, transitions, Path.GetDirectoryName(typeof(SlideshowModule).Assembly.Location));
+            Vegas vegas = new Vegas(this.Project, transitions, installation);
             Vegas.COM.SetSpecialPrefsPath(SpecialPrefsPathID.SlideshowPhotos, Path.Combine(this.Folder, "settings.xml"));
             SlideshowModule module = new SlideshowModule();
             module.InitializeModule(vegas);

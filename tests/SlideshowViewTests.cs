@@ -129,6 +129,10 @@ namespace Sony.Vegas.Slideshow.Tests
                 host.Click(host.Thumbnails[2]);
                 host.ClickCommand(IconID.Delete);
                 AssertOrder(host, "b.jpg", "c.jpg", "d.jpg", "e.jpg");
+                // The deleted picture's file is released, so it can be written again.
+                using (File.OpenWrite(Path.Combine(host.Folder, "a.jpg")))
+                {
+                }
             }
         }
     }
