@@ -23,6 +23,7 @@ namespace Sony.Vegas.Slideshow.Tests
         internal static readonly Guid Push = new Guid("f611a8e3-d63c-11d2-8305-00c04f68f454");
 
         internal const string TransitionsFile = "Sony.Vegas.Slideshow.xml";
+        internal static readonly string PlugInFolder = Path.GetDirectoryName(typeof(SlideshowModule).Assembly.Location);
 
         internal readonly string Folder;
         internal readonly Project Project = new Project(1920, 1080, 1.0);
@@ -35,7 +36,7 @@ namespace Sony.Vegas.Slideshow.Tests
         {
             this.Folder = Path.Combine(Path.GetTempPath(), "slideshow-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(this.Folder);
-            string installation = Path.GetDirectoryName(typeof(SlideshowModule).Assembly.Location);
+            string installation = PlugInFolder;
             if (transitionsXml != null)
             {
                 File.WriteAllText(Path.Combine(this.Folder, TransitionsFile), transitionsXml);
