@@ -83,12 +83,12 @@ namespace Sony.Vegas.Slideshow
         {
             SlideshowSettings result = new SlideshowSettings();
             result.Effects = new SlideshowTransitionSet(SlideshowModule.LRZ("Random"), false, false);
-            result.StartAtCursor = true;
-            result.SlideshowStartTimecode = Timecode.FromSeconds(0);
+            result.StartAtCursor = SlideshowConstants.DEFAULT_START_AT_CURSOR;
+            result.SlideshowStartTimecode = Timecode.FromSeconds(SlideshowConstants.DEFAULT_START_POSITION);
             result.LengthSetting = SlideshowConstants.DEFAULT_LENGTH_SETTING;
-            result.TotalSlideshowLength = Timecode.FromSeconds(60);
-            result.SecsPerSlide = 3;
-            result.SecsOfOverlap = 1;
+            result.TotalSlideshowLength = Timecode.FromSeconds(SlideshowConstants.DEFAULT_TOTAL_LENGTH);
+            result.SecsPerSlide = SlideshowConstants.DEFAULT_DURATION;
+            result.SecsOfOverlap = SlideshowConstants.DEFAULT_OVERLAP;
             return result;
         }
 

@@ -97,9 +97,9 @@ namespace Sony.Vegas.Slideshow {
             try {
                 // An existing dock view is reused. A new window is created only when activation
                 // fails, and base.OnInvoked runs in every case.
-                if(!this._vegas.ActivateDockView("NewSlideshow")) {
+                if(!this._vegas.ActivateDockView(SlideshowConstants.DOCK_VIEW_INSTANCE_NAME)) {
                     SlideshowDebug.Print("OnInvoked::ActivateDockView() Failed");
-                    SlideshowDockWnd view = new SlideshowDockWnd(this, "NewSlideshow");
+                    SlideshowDockWnd view = new SlideshowDockWnd(this, SlideshowConstants.DOCK_VIEW_INSTANCE_NAME);
                     this._vegas.LoadDockView(view);
                 } else {
                     SlideshowDebug.Print("OnInvoked::ActivateDockView() Succeeded");
@@ -365,7 +365,7 @@ namespace Sony.Vegas.Slideshow {
         }
 
         internal void SetEffectsList() {
-            this._settings.Effects = this._effects[4];
+            this._settings.Effects = this._effects[SlideshowConstants.DEFAULT_EFFECT_INDEX];
         }
 
         internal void SetSlideLength(double slideLength) {
@@ -530,7 +530,7 @@ namespace Sony.Vegas.Slideshow {
         private void OnComputedPictureLengthChanged() {
             SlideshowDebug.Print("Entering...");
             if(this._computedPictureLengthChanged != null) {
-                this._computedPictureLengthChanged(this, new SettingValueChangedEventArgs(this._settings.GetComputedPictureLength().ToString("F2")));
+                this._computedPictureLengthChanged(this, new SettingValueChangedEventArgs(this._settings.GetComputedPictureLength().ToString(SlideshowConstants.SECS_PER_SLIDE_FORMAT_STRING)));
             }
         }
 
@@ -680,7 +680,7 @@ namespace Sony.Vegas.Slideshow {
             // The size is measured before and after shrinking. The difference is the slack the pan
             // can move through without showing past the picture's edge.
             SizeF size = new SizeF((key0.BottomRight.X - key0.BottomLeft.X), key0.BottomLeft.Y - key0.TopLeft.Y);
-            key0.ScaleBy(new VideoMotionVertex(0.95f, 0.95f));
+            key0.ScaleBy(new VideoMotionVertex(SlideshowConstants.PAN_SCALE_AMOUNT, SlideshowConstants.PAN_SCALE_AMOUNT));
 
             SizeF newSize = new SizeF((key0.BottomRight.X - key0.BottomLeft.X), key0.BottomLeft.Y - key0.TopLeft.Y);
             PointF delta = new PointF(size.Width - newSize.Width, size.Height - newSize.Height);
@@ -762,7 +762,7 @@ namespace Sony.Vegas.Slideshow {
             SlideshowDebug.Print("Entering...");
             // The result is in seconds, and a cursor at or before zero gives 0.0.
             if(this._vegas.Transport.CursorPosition.ToMilliseconds() > 0.0) {
-                return this._vegas.Transport.CursorPosition.ToMilliseconds() / 1000.0;
+                return this._vegas.Transport.CursorPosition.ToMilliseconds() / SlideshowConstants.MILLISECONDS_PER_SECOND;
             } else {
                 return 0.0;
             }

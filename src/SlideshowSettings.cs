@@ -95,7 +95,7 @@ namespace Sony.Vegas.Slideshow
             Timecode totalSlideshowLength = TotalSlideshowLength;
             if (!IsEmpty)
             {
-                result = (totalSlideshowLength.ToMilliseconds() / 1000.0 + SecsOfOverlap * (pictureCount - 1)) / pictureCount;
+                result = (totalSlideshowLength.ToMilliseconds() / SlideshowConstants.MILLISECONDS_PER_SECOND + SecsOfOverlap * (pictureCount - 1)) / pictureCount;
             }
             return result;
         }
