@@ -66,7 +66,7 @@ namespace Sony.Vegas.Slideshow
                 writer.WriteElementString(XmlElementNames.EFFECT_NAME, settings.Effects.Name);
                 XmlHelpers.WriteElementValue(writer, XmlElementNames.EFFECT_TRANSITIONS, settings.Effects.HasTransitions, settings.Effects.HasTransitions.GetType());
                 XmlHelpers.WriteElementValue(writer, XmlElementNames.EFFECT_PAN, settings.Effects.HasPan, settings.Effects.HasPan.GetType());
-                XmlHelpers.WriteElementValue(writer, XmlElementNames.EFFECT_ZOOM, settings.Effects.HasZoom, settings.Effects.HasPan.GetType());
+                XmlHelpers.WriteElementValue(writer, XmlElementNames.EFFECT_ZOOM, settings.Effects.HasZoom, settings.Effects.HasZoom.GetType());
                 writer.WriteEndElement();
 
                 XmlHelpers.WriteElementValue(writer, XmlElementNames.SECS_OF_OVERLAP, settings.SecsOfOverlap, settings.SecsOfOverlap.GetType());

@@ -61,7 +61,6 @@ namespace Sony.Vegas.Slideshow {
 	internal class PictureList : IEnumerable<Picture> {
 		private List<Picture> _list;
 		private SortOrder sortBy;
-		private Alpha alphabetical = new Alpha();
 		/// <summary>
 		/// Create new empty picture list
 		/// </summary>
@@ -258,18 +257,14 @@ namespace Sony.Vegas.Slideshow {
 			// Selected items outside the start to end window are rewritten too, so the written run
 			// always covers newStart to newEnd.
 			List<Picture> accumulation = new List<Picture>( newEnd - newStart + 1 );
-			List<int> accumulate = new List<int>( newEnd - newStart + 1 );
 			for (int i = 0; i < contigLeft.Count; i++) {
 				accumulation.Add( _list[contigLeft[i]] );
-				accumulate.Add( contigLeft[i] );
 			}
 			for (int i = 0; i < indexesToMove.Count; i++) {
 				accumulation.Add( _list[indexesToMove[i]] );
-				accumulate.Add( indexesToMove[i] );
 			}
 			for (int i = 0; i < contigRight.Count; i++) {
 				accumulation.Add( _list[contigRight[i]] );
-				accumulate.Add( contigRight[i] );
 			}
 
 			// Every item in the window is written back in one pass, so no item is lost or

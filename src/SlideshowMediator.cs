@@ -290,7 +290,7 @@ namespace Sony.Vegas.Slideshow {
             }
 
             Size projectSize = new Size(this._vegas.Project.Video.Width, this._vegas.Project.Video.Height);
-            double projectAspectRatio = (double)projectSize.Width / (double)projectSize.Height;
+            double projectAspectRatio = (double)projectSize.Width / projectSize.Height;
             double projectPixelAspectRatio = this._vegas.Project.Video.PixelAspectRatio;
             SlideshowDebug.Print("Project Dimensions: {0} x {1}\nProject Aspect Ratio: {2}\nProject Pixel Aspect Ratio: {3}", projectSize.Width, projectSize.Height, projectAspectRatio, projectPixelAspectRatio);
 
@@ -449,8 +449,6 @@ namespace Sony.Vegas.Slideshow {
 
         internal void SetTotalLength(string totalLength) {
             SlideshowDebug.Print("Entering...");
-            Timecode total = Timecode.FromString(totalLength);
-            int picCnt = this._settings.Pictures.Count;
             this._settings.TotalSlideshowLength = Timecode.FromString(totalLength);
             this.OnTotalSlideshowLengthChanged();
             this.OnComputedPictureLengthChanged();
@@ -621,7 +619,6 @@ namespace Sony.Vegas.Slideshow {
         }
 
         internal void MovePicturesTo(List<int> indexes, int destination) {
-            indexes.AsReadOnly();
             indexes.Sort();
             int newIndex = this._settings.Pictures.MoveTo(indexes, destination);
             // The event covers every row the move can shift, from the lowest of the selection and
@@ -855,8 +852,7 @@ namespace Sony.Vegas.Slideshow {
         }
 
         private string GetTransitionsPath() {
-            string path = Path.Combine(this._vegas.InstallationDirectory, TRANSITIONS_SETTINGS);
-            return path;
+            return Path.Combine(this._vegas.InstallationDirectory, TRANSITIONS_SETTINGS);
         }
 
         public void InvokeLoad() {

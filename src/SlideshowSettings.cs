@@ -92,10 +92,9 @@ namespace Sony.Vegas.Slideshow
         {
             double result = 0;
             int pictureCount = Pictures.Count;
-            Timecode totalSlideshowLength = TotalSlideshowLength;
             if (!IsEmpty)
             {
-                result = (totalSlideshowLength.ToMilliseconds() / SlideshowConstants.MILLISECONDS_PER_SECOND + SecsOfOverlap * (pictureCount - 1)) / pictureCount;
+                result = (TotalSlideshowLength.ToMilliseconds() / SlideshowConstants.MILLISECONDS_PER_SECOND + SecsOfOverlap * (pictureCount - 1)) / pictureCount;
             }
             return result;
         }

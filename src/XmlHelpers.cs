@@ -57,8 +57,7 @@ namespace Sony.Vegas.Slideshow
                 if (reader.Name == XmlElementNames.EFFECT_NAME)
                 {
                     reader.Read();
-                    String val = reader.Value;
-                    result.Name = val;
+                    result.Name = reader.Value;
                     reader.Read();
                 }
                 else if (reader.Name == XmlElementNames.EFFECT_TRANSITIONS)
