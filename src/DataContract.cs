@@ -89,14 +89,14 @@ namespace Sony.Vegas.Slideshow
 
     internal class PictureAddedEventArgs : EventArgs
     {
-        private System.Collections.Generic.IEnumerable<Picture> _picture;
-        public PictureAddedEventArgs(System.Collections.Generic.IEnumerable<Picture> picture)
+        private System.Collections.Generic.IEnumerable<Picture> _pictures;
+        public PictureAddedEventArgs(System.Collections.Generic.IEnumerable<Picture> pictures)
         {
-            this._picture = picture;
+            this._pictures = pictures;
         }
 
         public System.Collections.Generic.IEnumerable<Picture> Pictures
-        { get { return this._picture; } }
+        { get { return this._pictures; } }
     }
 
     internal class StartModeChangedEventArgs : EventArgs

@@ -188,7 +188,7 @@ namespace Sony.Vegas.Slideshow {
                 // Each slide starts one step after the previous, where step = picture length minus
                 // overlap. With 5 s pictures and 1 s overlap the step is 4 s, so three slides
                 // start at 0, 4 and 8 s.
-                Timecode slideShowTimeLength = clipTimecode - Timecode.FromSeconds(this._settings.SecsOfOverlap);
+                Timecode slideStep = clipTimecode - Timecode.FromSeconds(this._settings.SecsOfOverlap);
                 List<PictureError> errors = new List<PictureError>();
                 List<int> badPhotos = new List<int>();
                 // This is read once per slideshow and applied to every event, so all slides get
@@ -223,7 +223,7 @@ namespace Sony.Vegas.Slideshow {
 
                     if(!error) {
                         vEvent = destinationTrack.AddVideoEvent(transportPosition, clipTimecode);
-                        transportPosition += slideShowTimeLength;
+                        transportPosition += slideStep;
                     } else {
                         // InsertEmptyEventsForBadFiles keeps an empty event and advances the position, so later
                         // slides keep their planned timing. SkipBadFiles adds no event and
@@ -232,7 +232,7 @@ namespace Sony.Vegas.Slideshow {
                         // loop.
                         if(CreateSlideshowMode.InsertEmptyEventsForBadFiles == mode) {
                             vEvent = destinationTrack.AddVideoEvent(transportPosition, clipTimecode);
-                            transportPosition += slideShowTimeLength;
+                            transportPosition += slideStep;
                         } else if(CreateSlideshowMode.SkipBadFiles == mode) {
                             badPhotos.Add(i);
                         }
@@ -268,7 +268,7 @@ namespace Sony.Vegas.Slideshow {
                 // The loop leaves transportPosition one step past the last slide's start. Stepping
                 // back once and adding a full picture length puts the cursor at that slide's end.
                 // In the example: 12 - 4 + 5 = 13 s.
-                this._vegas.Transport.CursorPosition = transportPosition - slideShowTimeLength + this._settings.ActualPictureLength;
+                this._vegas.Transport.CursorPosition = transportPosition - slideStep + this._settings.ActualPictureLength;
                 this._vegas.Transport.ViewCursor(false);
                 this.OnSlideshowCreated();
             }
@@ -835,8 +835,8 @@ namespace Sony.Vegas.Slideshow {
             // already there is deleted, so defaults start fresh. Delete errors are ignored and the
             // path is returned anyway.
             if(String.IsNullOrEmpty(settingsPath)) {
-                string tempPath = this._vegas.GetApplicationDataPath(Environment.SpecialFolder.ApplicationData);
-                settingsPath = Path.Combine(tempPath, PROJECT_SETTINGS);
+                string appDataPath = this._vegas.GetApplicationDataPath(Environment.SpecialFolder.ApplicationData);
+                settingsPath = Path.Combine(appDataPath, PROJECT_SETTINGS);
                 Vegas.COM.SetSpecialPrefsPath(SpecialPrefsPathID.SlideshowPhotos, settingsPath);
 
                 // Delete any stale settings file left at this location
