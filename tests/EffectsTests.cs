@@ -27,7 +27,7 @@ namespace Sony.Vegas.Slideshow.Tests
             using (HostFixture host = new HostFixture("<transitions-list><transition-set>"))
             {
                 Assert.Empty(host.Find<ComboBox>("effectComboBox").Items);
-                File.Copy(Path.Combine(HostFixture.PlugInFolder, HostFixture.TransitionsFile), Path.Combine(host.Folder, HostFixture.TransitionsFile), true);
+                File.Copy(Path.Combine(HostFixture.PlugInFolder, SlideshowConstants.TRANSITIONS_FILE), Path.Combine(host.Folder, SlideshowConstants.TRANSITIONS_FILE), true);
                 host.CloseWindows();
                 host.Open();
                 Assert.Equal(5, host.Find<ComboBox>("effectComboBox").Items.Count);

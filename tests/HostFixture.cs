@@ -22,7 +22,6 @@ namespace Sony.Vegas.Slideshow.Tests
         internal static readonly Guid Dissolve = new Guid("a6c9ef42-1467-47be-8dff-0fc2fec07502");
         internal static readonly Guid Push = new Guid("f611a8e3-d63c-11d2-8305-00c04f68f454");
 
-        internal const string TransitionsFile = "Sony.Vegas.Slideshow.xml";
         internal static readonly string PlugInFolder = Path.GetDirectoryName(typeof(SlideshowModule).Assembly.Location);
 
         internal readonly string Folder;
@@ -39,7 +38,7 @@ namespace Sony.Vegas.Slideshow.Tests
             string installation = PlugInFolder;
             if (transitionsXml != null)
             {
-                File.WriteAllText(Path.Combine(this.Folder, TransitionsFile), transitionsXml);
+                File.WriteAllText(Path.Combine(this.Folder, SlideshowConstants.TRANSITIONS_FILE), transitionsXml);
                 installation = this.Folder;
             }
             PlugInNode transitions = new PlugInNode("Transitions", Guid.Empty);
